@@ -11,6 +11,7 @@ using Google.Apis.Drive.v2.Data;
 using Google.Apis.Requests;
 using Google.Apis.Services;
 using Google.Apis.Upload;
+using File = Google.Apis.Drive.v2.Data.File;
 
 namespace CyneTo.ModulGDrive
 {
@@ -272,8 +273,12 @@ namespace CyneTo.ModulGDrive
             return GetItems(StackParents.Pop());
         }
 
-        public async Task<List<File>> GetItems(string folderId)
+        public async Task<List<File>> GetItems(string folderId, bool isShared = false)
         {
+            // A null id means the top level, where isShared chooses Shared with me.
+            if (folderId == null)
+                return await GetRootFiles(isShared);
+
             DriveService driveService = await Service;
 
             FilesResource.ListRequest request = driveService.Files.List();
@@ -325,7 +330,7 @@ namespace CyneTo.ModulGDrive
             return GetItems(StackParents.Pop());
         }
 
-        public async Task<Stream> StreamDownloadedItem(string downloadUrl)
+        public async Task<Stream> DownloadedItem(string downloadUrl)
         {
             DriveService driveService = await Service;
             return await driveService.HttpClient.GetStreamAsync(downloadUrl);
