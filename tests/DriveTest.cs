@@ -18,7 +18,7 @@ namespace CyneTo.Tests
     /// Gives each test an empty drive store and a signed-in Constants.USER, with tokens and isolated
     /// storage kept under a data folder of the test run.
     /// </summary>
-    public abstract class DriveTest
+    public abstract class DriveTest : IDisposable
     {
         protected const string FOLDER = "application/vnd.google-apps.folder";
 
@@ -27,15 +27,22 @@ namespace CyneTo.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", NewFolder());
         }
 
+        private readonly string store = NewFolder();
+
         protected DriveTest()
         {
-            Environment.SetEnvironmentVariable("CYNETO_DRIVE_STORE", NewFolder());
+            Environment.SetEnvironmentVariable("CYNETO_DRIVE_STORE", store);
             new GDriveService().Clean();
             new FileDataStore(GoogleWebAuthorizationBroker.Folder).StoreAsync(WPApp.Constants.Constants.USER,
                 new TokenResponse { AccessToken = "a", RefreshToken = "r", ExpiresInSeconds = 3600, IssuedUtc = DateTime.UtcNow }).Wait();
         }
 
-        protected static string NewFolder()
+        public void Dispose()
+        {
+            Directory.Delete(store, true);
+        }
+
+        private static string NewFolder()
         {
             return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cyneto-" + Guid.NewGuid().ToString("N"))).FullName;
         }

@@ -33,12 +33,12 @@ namespace CyneTo.Tests
         public async Task BrowsesMyDriveFoldersFirst()
         {
             Seed("a.txt");
-            Seed("Z", mimeType: FOLDER);
+            Seed("zeta", mimeType: FOLDER);
             Seed("shared.txt", "someone-elses-folder", shared: true);
 
             List<GDriveItem> items = await Service().GetItems(WPConstants.ROOT, false);
 
-            Assert.Equal(new[] { "Z", "a.txt" }, Titles(items));
+            Assert.Equal(new[] { "zeta", "a.txt" }, Titles(items));
             Assert.True(items[0].IsFolder);
         }
 

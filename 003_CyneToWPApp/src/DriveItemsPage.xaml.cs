@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
+using System.Windows.Input;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using CyneTo.WPApp.Resources;
@@ -28,6 +29,17 @@ namespace CyneTo.WPApp
         public DriveItemsPage()
         {
             InitializeComponent();
+
+            // The ApplicationBar can't bind, so its menu items get their texts and commands here.
+            string[] texts = { AppResources.AppBarRefresh, AppResources.AppBarAddFolder, AppResources.AppBarUpload, AppResources.AppBarLogout };
+            ICommand[] commands = { ViewModel.RefreshCommand, ViewModel.ShowPopupCommand, ViewModel.FilePickerCommand, ViewModel.LogoutCommand };
+            for (int i = 0; i < texts.Length; i++)
+            {
+                var menuItem = new ApplicationBarMenuItem(texts[i]);
+                ICommand command = commands[i];
+                menuItem.Click += (sender, e) => command.Execute(null);
+                ApplicationBar.MenuItems.Add(menuItem);
+            }
         }
 
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)
