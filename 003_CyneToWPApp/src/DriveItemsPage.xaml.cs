@@ -108,12 +108,9 @@ namespace CyneTo.WPApp
                             menuItem.IsEnabled = true;
                         }
                     }
+
+                    ViewModel.PivotChnagedCommand.Execute(selectedItem.Header.ToString());
                 }
-
-
-
-                // Runs even when selectedItem is null, in which case the Header access throws.
-                ViewModel.PivotChnagedCommand.Execute(selectedItem.Header.ToString());
             }
         }
     }

@@ -40,10 +40,9 @@ namespace CyneTo.WPApp.Commands
                     DriveViewModel.SetProgress(AppResources.IndicatorBack, true);
                     DriveViewModel.RefreshItemsCollection(await driveService.GetParentItems());
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     Logging.Logger.MessageBoxLog(AppResources.ErrorGetItems);
-                    throw new ArgumentException(ex.Message, ex);
                 }
                 finally
                 {

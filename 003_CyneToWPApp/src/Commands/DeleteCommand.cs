@@ -39,10 +39,9 @@ namespace CyneTo.WPApp.Commands
                 await driveService.DeleteFile(item.Id);
                 DriveViewModel.RefreshItemsCollection(await driveService.RefreshData());
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 Logging.Logger.MessageBoxLog(AppResources.ErrorDeleteItems);
-                throw new ArgumentException(ex.Message, ex);
             }
             finally
             {

@@ -33,10 +33,9 @@ namespace CyneTo.WPApp.Commands
                 bool isShared = (parameter as string) == Constants.Constants.SHARED;
                 DriveViewModel.RefreshItemsCollection(await driveService.GetItems(Constants.Constants.ROOT, isShared));
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 Logging.Logger.MessageBoxLog(AppResources.ErrorGetItems);
-                throw new ArgumentException(ex.Message, ex);
             }
             finally
             {

@@ -82,12 +82,9 @@ namespace CyneTo.WPApp.Commands
                 await driveService.CreateFolder(folderName);
                 DriveViewModel.RefreshCommand.Execute(null);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 Logging.Logger.MessageBoxLog(AppResources.ErrorCreateFolder);
-                // The error box is shown first; the rethrow then leaves this async void method, so
-                // it surfaces as an unhandled exception on the UI thread.
-                throw new ArgumentException(ex.Message, ex);
             }
             finally
             {

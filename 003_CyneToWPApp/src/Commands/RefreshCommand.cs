@@ -36,12 +36,9 @@ namespace CyneTo.WPApp.Commands
                 List<GDriveItem> driveItemsList = await driveService.RefreshData();
                 DriveItemsViewModel.RefreshItemsCollection(driveItemsList);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 Logging.Logger.MessageBoxLog(AppResources.ErrorRefreshItems);
-                // The rethrow from this async void method reaches the UI thread as an unhandled
-                // exception after the message box.
-                throw new ArgumentException(ex.Message, ex);
             }
             finally
             {

@@ -72,12 +72,10 @@ namespace CyneTo.WPApp.Commands
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
+                // The progress indicator is still cleared by finally.
                 Logging.Logger.MessageBoxLog(AppResources.ErrorSelectedItem);
-                // The message box is shown before rethrowing; the progress indicator is still
-                // cleared by finally.
-                throw new ArgumentException(ex.Message, ex);
             }
             finally
             {

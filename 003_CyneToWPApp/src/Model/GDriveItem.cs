@@ -56,8 +56,9 @@ namespace CyneTo.WPApp.Model
 
             // The method divides by 1024 and moves up a unit while the value stays above 1024. For
             // 5242880 bytes, 5120 kB is above 1024, so index becomes 1 and the recursion gives 5
-            // MB. Exactly 1048576 bytes gives 1024 kB, because the test is strict.
-            if (size > 1024)
+            // MB. Exactly 1048576 bytes gives 1024 kB, because the test is strict. GB is the last
+            // unit, so larger sizes stay in GB.
+            if (size > 1024 && index < unitArray.Length - 1)
             {
                 index++;
                 result= GetSizeInfo(size);

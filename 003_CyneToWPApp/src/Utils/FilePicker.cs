@@ -56,7 +56,7 @@ namespace CyneTo.WPApp.Utils
                         }
                     }
             }
-            catch (Exception) { throw; }
+            catch (Exception ex) { Logging.Logger.MessageBoxLog(ex.Message); }
         }
 
         public void PickMultipleFiles()
