@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -95,6 +96,26 @@ namespace CyneTo.Tests
             Assert.False(drive.IsRoot());
             await drive.GoToBack();
             Assert.True(drive.IsRoot());
+        }
+
+        [Fact]
+        public async Task KeepsCurrentFolderWhenListingFails()
+        {
+            File folder = Seed("A", mimeType: FOLDER);
+            string store = Environment.GetEnvironmentVariable("CYNETO_DRIVE_STORE");
+            IGDrive other = new ModulGDrive.ModulGDrive(WPConstants.CLIENT_ID, WPConstants.CLIENT_SECRET, WPConstants.USER, WPConstants.APP_NAME);
+            foreach (IGDrive each in new[] { drive, other })
+            {
+                await each.GetItems(null);
+                await each.GetItems(folder.Id);
+                Directory.Move(store, store + ".off");
+                await Assert.ThrowsAnyAsync<Exception>(() => each.Refresh());
+                await Assert.ThrowsAnyAsync<Exception>(() => each.GoToBack());
+                Directory.Move(store + ".off", store);
+
+                Assert.False(each.IsRoot());
+                Assert.Equal(new[] { "A" }, Titles(await each.GoToBack()));
+            }
         }
 
         [Fact]

@@ -231,9 +231,9 @@ namespace CyneTo.ModulGDrive
             {
                 throw new Exception(ex.Message);
             }
-            // GetItems pushes the id it lists, so popping the current folder first keeps the stack
-            // depth unchanged after the reload.
-            await GetItems(StackParents.Pop());
+            // GetItems pushes no id that is already on top, so reloading the current folder keeps
+            // the stack depth unchanged.
+            await GetItems(StackParents.Peek());
         }
 
         public async Task UploadFiles(string name, string contentType, Stream stream)
@@ -268,9 +268,9 @@ namespace CyneTo.ModulGDrive
 
         public Task<List<File>> Refresh()
         {
-            // The current folder is popped and pushed again by GetItems, so the history depth
-            // stays the same.
-            return GetItems(StackParents.Pop());
+            // The current folder stays on top, so the history depth stays the same, also when the
+            // reload fails.
+            return GetItems(StackParents.Peek());
         }
 
         public async Task<List<File>> GetItems(string folderId, bool isShared = false)
@@ -291,7 +291,8 @@ namespace CyneTo.ModulGDrive
 
             List<File> lstFiles = await RemoveTrashedFiles(request);
 
-            StackParents.Push(folderId);
+            if (StackParents.Count == 0 || StackParents.Peek() != folderId)
+                StackParents.Push(folderId);
             return lstFiles;
         }
 
@@ -307,7 +308,7 @@ namespace CyneTo.ModulGDrive
             {
                 throw new Exception(ex.Message);
             }
-            await GetItems(StackParents.Pop());
+            await GetItems(StackParents.Peek());
         }
 
         /// <summary>
@@ -320,14 +321,22 @@ namespace CyneTo.ModulGDrive
         }
 
         /// <summary>
-        /// The top of the stack is the folder now shown, so it is popped first; the second pop
-        /// yields the parent, which GetItems lists and pushes back. With only one entry the second
-        /// Pop throws InvalidOperationException, so callers check IsRoot first.
+        /// The top of the stack is the folder now shown, so it is popped first; the parent below
+        /// it is listed and stays on top. If that fails the popped folder is pushed back. With only
+        /// one entry Peek throws InvalidOperationException, so callers check IsRoot first.
         /// </summary>
-        public Task<List<File>> GoToBack()
+        public async Task<List<File>> GoToBack()
         {
-            StackParents.Pop();
-            return GetItems(StackParents.Pop());
+            string current = StackParents.Pop();
+            try
+            {
+                return await GetItems(StackParents.Peek());
+            }
+            catch (Exception)
+            {
+                StackParents.Push(current);
+                throw;
+            }
         }
 
         public async Task<Stream> DownloadedItem(string downloadUrl)

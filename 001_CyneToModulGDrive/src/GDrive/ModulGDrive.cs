@@ -168,9 +168,9 @@ namespace CyneTo.ModulGDrive.GDrive
                 throw new Exception(ex.Message);
             }
 
-            // Each listing pushes its folder id, so pop the current id first and let the reload
-            // push it back; the stack depth then stays unchanged and the new folder shows up.
-            await GetItems(StackParents.Pop()); // To mantain the state.
+            // The current folder is reloaded in place: GetItems pushes no id that is already on
+            // top, so the stack depth stays unchanged and the new folder shows up.
+            await GetItems(StackParents.Peek()); // To mantain the state.
         }
 
         public async Task UploadFiles(String name, String contentType, Stream stream)
@@ -205,9 +205,9 @@ namespace CyneTo.ModulGDrive.GDrive
 
         public Task<List<File>> Refresh()
         {
-            // Pops the current id and reloads it, which pushes it again. On an empty stack, Pop
-            // throws.
-            return GetItems(StackParents.Pop(), false);
+            // Reloads the current id, which stays on top, also when the reload fails. On an empty
+            // stack, Peek throws.
+            return GetItems(StackParents.Peek(), false);
         }
 
         public async Task<List<File>> GetItems(String folderId, Boolean isShared = false)
@@ -228,7 +228,8 @@ namespace CyneTo.ModulGDrive.GDrive
 
             files = await RemoveTrashedFiles(request);
 
-            StackParents.Push(folderId);
+            if (StackParents.Count == 0 || StackParents.Peek() != folderId)
+                StackParents.Push(folderId);
 
             return files;
         }
@@ -259,13 +260,21 @@ namespace CyneTo.ModulGDrive.GDrive
             // is at the top.
             return StackParents.Count == 1;
         }
-        public Task<List<File>> GoToBack()
+        public async Task<List<File>> GoToBack()
         {
-            StackParents.Pop();  // Me desentiendo del actual
-            // Popping twice leaves the parent on top, and the reload pushes it back. With a stack
+            string current = StackParents.Pop();  // Me desentiendo del actual
+            // Popping once leaves the parent on top, and the reload keeps it there. With a stack
             // of [root, A, B] this reloads A and leaves [root, A]. At the root there is nothing
-            // below to pop.
-            return GetItems(StackParents.Pop());
+            // below to peek at. If the reload fails, the current folder goes back on top.
+            try
+            {
+                return await GetItems(StackParents.Peek());
+            }
+            catch (Exception)
+            {
+                StackParents.Push(current);
+                throw;
+            }
         }
 
 
