@@ -226,8 +226,10 @@ namespace CyneTo.ModulGDriveTest
             if (file != null)
             {
                 // Only checks that a stream came back; its content is never read.
-                Stream stream = await testGDrive.DownloadedItem(file.DownloadUrl);
-                Assert.IsNotNull(stream);
+                using (Stream stream = await testGDrive.DownloadedItem(file.DownloadUrl))
+                {
+                    Assert.IsNotNull(stream);
+                }
             }
             else
             {
@@ -252,10 +254,13 @@ namespace CyneTo.ModulGDriveTest
                 // TestCreateFolder.
                 Predicate<File> folderPredicated = (f) => f.Title == testFolderName;
                 Predicate<File> filePredicated = (f) => f.Title == testUploadFolder;
+                // A title that no earlier test left behind has nothing to delete.
                 File file = files.Find(folderPredicated);
-                testGDrive.DeleteFile(file.Id);
+                if (file != null)
+                    await testGDrive.DeleteFile(file.Id);
                 File upFile = files.Find(filePredicated);
-                testGDrive.DeleteFile(upFile.Id);
+                if (upFile != null)
+                    await testGDrive.DeleteFile(upFile.Id);
             }
             catch (AssertFailedException e)
             {
