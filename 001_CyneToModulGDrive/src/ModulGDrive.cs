@@ -107,16 +107,14 @@ namespace CyneTo.ModulGDrive
                 ApplicationName = applicationName,
             };
 
-            DriveService driveService = new DriveService(initializer);
-
-            return driveService;
+            return new DriveService(initializer);
         }
 
         #endregion
 
         #region IGDrive
 
-        #region Actribute
+        #region Attributes
 
         public string FolderMimeType
         {
@@ -242,9 +240,7 @@ namespace CyneTo.ModulGDrive
             // listing, makes Peek throw.
             string idFolderPadre = StackParents.Peek();
             DriveService driveService = await Service;
-            File fichero;
-
-            fichero = new File
+            File fichero = new File
             {
                 Title = name,
                 MimeType = contentType,

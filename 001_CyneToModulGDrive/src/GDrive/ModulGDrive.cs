@@ -79,9 +79,7 @@ namespace CyneTo.ModulGDrive.GDrive
                 ApplicationName = applicationName
             };
 
-            var service = new DriveService(initializer);
-
-            return service;
+            return new DriveService(initializer);
         }
 
         private async Task<List<File>> GetRootFiles(Boolean getSharedFiles)
@@ -218,7 +216,6 @@ namespace CyneTo.ModulGDrive.GDrive
                 return await GetRootFiles(isShared);
 
             var driveService = await Service;
-            List<File> files;
 
             var request = driveService.Files.List();
             if (folderId == SHARED)
@@ -226,7 +223,7 @@ namespace CyneTo.ModulGDrive.GDrive
             else
                 request.Q = String.Format("'{0}' in parents", folderId);
 
-            files = await RemoveTrashedFiles(request);
+            var files = await RemoveTrashedFiles(request);
 
             if (StackParents.Count == 0 || StackParents.Peek() != folderId)
                 StackParents.Push(folderId);
@@ -283,8 +280,7 @@ namespace CyneTo.ModulGDrive.GDrive
             var driveService = await Service;
             // Sends the download through the service's HttpClient so the request carries the
             // user's OAuth credentials.
-            var stream = await driveService.HttpClient.GetStreamAsync(downloadUrl);
-            return stream;
+            return await driveService.HttpClient.GetStreamAsync(downloadUrl);
         }
  #endregion
     }
