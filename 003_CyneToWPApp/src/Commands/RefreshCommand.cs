@@ -33,8 +33,7 @@ namespace CyneTo.WPApp.Commands
                 DriveItemsViewModel.SetProgress(AppResources.IndicatorUpdate, true);
                 // The collection is replaced only after the fetch succeeds, so a failed refresh
                 // leaves the old items in place.
-                List<GDriveItem> driveItemsList = await driveService.RefreshData();
-                DriveItemsViewModel.RefreshItemsCollection(driveItemsList);
+                DriveItemsViewModel.RefreshItemsCollection(await driveService.RefreshData());
             }
             catch (Exception)
             {

@@ -60,15 +60,11 @@ namespace CyneTo.WPApp.Commands
                     // with the false flag.
                     if (selectedFile.IsShared.HasValue && selectedFile.IsShared.Value)
                     {
-                        var sharedWithMe = await driveService.GetItems(selectedFile.Id, true);
-                        DriveViewModel.RefreshItemsCollection(sharedWithMe);
-
+                        DriveViewModel.RefreshItemsCollection(await driveService.GetItems(selectedFile.Id, true));
                     }
                     else
                     {
-                        var items = await driveService.GetItems(selectedFile.Id, false);
-                        DriveViewModel.RefreshItemsCollection(items);
-
+                        DriveViewModel.RefreshItemsCollection(await driveService.GetItems(selectedFile.Id, false));
                     }
                 }
             }

@@ -17,7 +17,7 @@ namespace CyneTo.WPApp.Helper
 
         public static GDriveItem Convert(File file)
         {
-            GDriveItem gDriveItem = new GDriveItem()
+            return new GDriveItem()
             {
                 Size = file.FileSize,
                 Title = file.Title,
@@ -29,8 +29,6 @@ namespace CyneTo.WPApp.Helper
                 IsShared = file.Shared,
                 LastModified = file.ModifiedDate
             };
-
-            return gDriveItem;
         }
 
 

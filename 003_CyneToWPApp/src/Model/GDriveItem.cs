@@ -43,8 +43,7 @@ namespace CyneTo.WPApp.Model
                     // A file with no size shows the dash text rather than a number, and a null
                     // LastModified formats as empty.
                     var strSize = this.Size.HasValue ? GetSizeInfo(this.Size.Value) : "--- B";
-                    var result = string.Format("{0}: {1}\n{2}: {3}\n", AppResources.SizeInfo, strSize, AppResources.ItemModified, LastModified);
-                    return result;
+                    return string.Format("{0}: {1}\n{2}: {3}\n", AppResources.SizeInfo, strSize, AppResources.ItemModified, LastModified);
                 }
             }
         }        
@@ -65,8 +64,7 @@ namespace CyneTo.WPApp.Model
             }
             else
             {
-                var sizeDouble = Math.Round(size, 2);
-                result = string.Format("{0} {1}", sizeDouble, unitArray[index]);
+                result = string.Format("{0} {1}", Math.Round(size, 2), unitArray[index]);
                 index = 0;
             }
 
