@@ -109,7 +109,7 @@ namespace CyneTo.WPApp
                         }
                     }
 
-                    ViewModel.PivotChnagedCommand.Execute(selectedItem.Header.ToString());
+                    ViewModel.PivotChangedCommand.Execute(selectedItem.Header.ToString());
                 }
             }
         }

@@ -96,7 +96,7 @@ namespace CyneTo.WPApp.ViewModel
         /// <summary>
         /// Command for switch pivot item
         /// </summary>
-        public ICommand PivotChnagedCommand {get; private set;}
+        public ICommand PivotChangedCommand {get; private set;}
 
         /// <summary>
         /// Command for filePicker
@@ -126,7 +126,7 @@ namespace CyneTo.WPApp.ViewModel
             RefreshCommand = new RefreshCommand(this);
             LogoutCommand = new LogoutCommand();
             DeleteCommand = new DeleteCommand(this);
-            PivotChnagedCommand = new PivotItemCommand(this);
+            PivotChangedCommand = new PivotItemCommand(this);
             FilePickerCommand = new UploadCommand();
             ShowPopupCommand = new PopupCommand(this);
         }
